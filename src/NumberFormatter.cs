@@ -62,7 +62,7 @@ public class NumberFormatter {
 
     private string formatNumber(float n) {
 
-        if (n < 1000 || useLongNumberAbbreviations) {
+        if (n < 1000 || !useLongNumberAbbreviations) {
             return n.ToString(formatString);
         } else {
             if (n < 10 * 1000) {

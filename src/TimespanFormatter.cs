@@ -39,9 +39,9 @@ public class TimespanFormatter {
 				result = string.Format (underMinuteFormat, (int)timeSpan.TotalSeconds);
 			} else if (forTicks <= TimeTools.MINUTE * fewMinutesIs) {
 				result = formatUnderHour (timeSpan, underFewMinutesFormat);
-			} else if (forTicks <= TimeTools.HOUR) {
+			} else if (forTicks < TimeTools.HOUR) {
 				result = formatUnderHour (timeSpan, underHourFormat);
-			} else if (forTicks <= TimeTools.DAY) {
+			} else if (forTicks < TimeTools.DAY) {
 				// Seconds are dropped here: 1h 30m 45s gives "1h 30min".
 				result = string.Format (underDayFormat, timeSpan.Hours, timeSpan.Minutes);
 			} else {
@@ -51,11 +51,11 @@ public class TimespanFormatter {
 
 		} else {
 
-			if (forTicks <= TimeTools.HOUR) {
+			if (forTicks < TimeTools.HOUR) {
 				// Values are not zero-padded, so 5 min 3 sec gives "5:3" with the default
 				// template.
 				result = string.Format (withoutUnitUnderHourFormat, timeSpan.Minutes, timeSpan.Seconds);
-			} else if (forTicks <= TimeTools.DAY) {
+			} else if (forTicks < TimeTools.DAY) {
 				result = string.Format (withoutUnitUnderDayFormat, timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
 			} else {
 				result = string.Format (withoutUnitOverDayFormat, timeSpan.Days, timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
