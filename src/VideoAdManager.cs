@@ -488,6 +488,10 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
         {
             Debug.Log("VideoAdManager: On App Focus " + focusStatus);
         }
+        if (focusStatus)
+        {
+            onFocusReturnAfterVideo();
+        }
     }
 
     private void OnApplicationPause(bool pauseStatus)

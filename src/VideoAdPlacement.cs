@@ -205,14 +205,14 @@ public class VideoAdPlacement : RewardedAction
 		if(next)
 			t++;
 
-		// The first view pays the base reward and the second pays it multiplied once. For example,
-		// a base of 50 with a multiplier of 1.5 gives 75.
+		// The first view pays the base reward, the second pays it multiplied once and each later
+		// view once more. For example, a base of 50 with a multiplier of 1.5 gives 75, then 113.
 		if(t > 1)
 		{
 			if(t == 2)
 				multiply = againViewRewardMultiply;
 			else
-				multiply = Mathf.Pow(againViewRewardMultiply, againViews);
+				multiply = Mathf.Pow(againViewRewardMultiply, t - 1);
 		}
 
 		// Ceil rounds fractional rewards up, so 74.2 becomes 75.

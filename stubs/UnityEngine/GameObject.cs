@@ -44,6 +44,7 @@ namespace UnityEngine {
 
 		public Component AddComponent(Type type) {
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Serializer.fillDefaults(c);
 			attach(c);
 			Engine.added(c);
 			return c;
