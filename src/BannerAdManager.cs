@@ -81,7 +81,7 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 			UnityEngine.Advertisements.Advertisement.Initialize (androidSettings.unityAdsGameId);
 		}
 		
-		if (verbose) Debug.Log ("InterstialAdManager: Init complete");
+		if (verbose) Debug.Log ("BannerAdManager: Init complete");
 	}
 	
 	public void setGDPRUserConsent (bool to)
@@ -218,7 +218,9 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
    			} 
 			if (placementId != null && placementId != String.Empty)
 			{
-				UnityEngine.Advertisements.Advertisement.Banner.Show (placementId);
+				UnityEngine.Advertisements.BannerOptions options = new UnityEngine.Advertisements.BannerOptions();
+				options.showCallback = () => sendResult(ViewResult.FINISHED);
+				UnityEngine.Advertisements.Advertisement.Banner.Show (placementId, options);
 				// Cleared once shown, so each load allows only one show.
 				bannerLoaded = false;
 				

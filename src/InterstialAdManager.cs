@@ -116,6 +116,8 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
 		}
 		
 		if (verbose) Debug.Log ("InterstialAdManager: Init complete");
+
+		precacheIfNeeded();
 	}
 	
 	public void setGDPRUserConsent (bool to)
@@ -254,7 +256,11 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
    			} 
 			if (placementId != null && placementId != String.Empty)
 			{
-				UnityEngine.Advertisements.Advertisement.Show (placementId);
+				muteAudio();
+				UnityEngine.Advertisements.ShowOptions options = new UnityEngine.Advertisements.ShowOptions();
+				options.resultCallback = showResult => sendResult(
+					showResult == UnityEngine.Advertisements.ShowResult.Failed ? ViewResult.FAILED : ViewResult.FINISHED);
+				UnityEngine.Advertisements.Advertisement.Show (placementId, options);
 
 				// One show per load; a later show needs a new load first.
 				interstialLoaded = false;
@@ -336,6 +342,7 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
 	/// </summary>
 	private void sendResultDoNotCallInSDKThread (ViewResult res)
 	{
+		unMuteAudio();
 		if (autoShowInterstialAfterLoading)
 		{
 			SingletonMonoBehaviour<NetworkConnections>.i.closeConnection(true);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity Ads service: ready once initialized; a shown ad answers at once through
 // ShowOptions.resultCallback with nextResult, which a test may set (Finished by default). No ad is
-// fetched or shown.
+// fetched or shown. A banner answers through BannerOptions.showCallback when shown.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,10 @@ namespace UnityEngine.Advertisements {
 
 	public class ShowOptions {
 		public Action<ShowResult> resultCallback;
+	}
+
+	public class BannerOptions {
+		public Action showCallback;
 	}
 
 	public class MetaData {
@@ -39,6 +43,15 @@ namespace UnityEngine.Advertisements {
 			isShowing = true;
 			options?.resultCallback?.Invoke(nextResult);
 			isShowing = false;
+		}
+
+		public static class Banner {
+			public static void Load(string placementId) { }
+
+			public static void Show(string placementId, BannerOptions options = null) {
+				shown.Add(placementId);
+				options?.showCallback?.Invoke();
+			}
 		}
 
 		/// <summary>Back to a new session's state: not initialized, nothing shown.</summary>
