@@ -125,13 +125,17 @@ using UnityEngine.Advertisements;
             Debug.Log("OfferWallManager: Requested " + requestPlacementId);
         }
 
-      
+        muteAudio();
+        Analytics.i.offerwallOpenEvent();
+        Offerwall.Show(requestPlacementId, unMuteAudio);
     }
 
     public void checkRewards()
     {
-
-
+        foreach (var reward in Offerwall.takeEarnedRewards())
+        {
+            giveEarnedCurrency(reward.currency, reward.amount);
+        }
     }
     
     private void giveEarnedCurrency(string currencyName, int amount)
