@@ -5,6 +5,7 @@ namespace UnityEngine.Events {
 
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	public class UnityEvent<T0> {
 		private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
@@ -16,6 +17,21 @@ namespace UnityEngine.Events {
 		public void Invoke(T0 arg0) {
 			foreach (UnityAction<T0> call in listeners.ToArray()) {
 				call(arg0);
+			}
+		}
+	}
+}
+
+namespace UnityEngine.Events {
+
+	public class UnityEvent<T0, T1> {
+		private readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
+
+		public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
+
+		public void Invoke(T0 arg0, T1 arg1) {
+			foreach (UnityAction<T0, T1> call in listeners.ToArray()) {
+				call(arg0, arg1);
 			}
 		}
 	}

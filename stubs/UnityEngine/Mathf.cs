@@ -21,5 +21,6 @@ namespace UnityEngine {
 		public static float Clamp(float v, float min, float max) => v < min ? min : (v > max ? max : v);
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+		public static float Sin(float f) => (float)Math.Sin(f);
 	}
 }

@@ -25,6 +25,22 @@ namespace UnityEngine {
 
 		public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
+		/// <summary>Degrees in [0, 360), as Unity gives them.</summary>
+		public Vector3 eulerAngles {
+			get {
+				float ex = (float)Math.Asin(Math.Clamp(2 * (w * x - y * z), -1f, 1f));
+				float ey = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
+				float ez = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
+				return new Vector3(degrees(ex), degrees(ey), degrees(ez));
+			}
+			set { this = Euler(value); }
+		}
+
+		private static float degrees(float radians) {
+			float d = radians * Mathf.Rad2Deg % 360f;
+			return d < 0 ? d + 360f : d;
+		}
+
 		public static Quaternion Inverse(Quaternion q) {
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);

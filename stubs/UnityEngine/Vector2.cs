@@ -16,6 +16,8 @@ namespace UnityEngine {
 		public static Vector2 right => new Vector2(1, 0);
 		public static Vector2 left => new Vector2(-1, 0);
 
+		public void Set(float newX, float newY) { x = newX; y = newY; }
+
 		public float sqrMagnitude => x * x + y * y;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
