@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine {
 
-	public class Object {
+	public partial class Object {
 		public string name;
 		internal bool destroyed;
 

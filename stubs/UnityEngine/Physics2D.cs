@@ -35,6 +35,7 @@ namespace UnityEngine {
 		public void AddForce(Vector2 f) => force += f;
 		public void MoveRotation(float angle) => rotation = angle;
 		public Vector2 GetRelativePoint(Vector2 relativePoint) => transform.TransformPoint(relativePoint);
+		public Vector2 GetPoint(Vector2 point) => transform.InverseTransformPoint(point);
 
 		private void step(float dt) {
 			if (!isKinematic) {
@@ -75,8 +76,15 @@ namespace UnityEngine {
 		public float maxMotorTorque;
 	}
 
+	public struct JointAngleLimits2D {
+		public float min;
+		public float max;
+	}
+
 	public class HingeJoint2D : AnchoredJoint2D {
 		public bool useMotor;
 		public JointMotor2D motor;
+		public bool useLimits;
+		public JointAngleLimits2D limits;
 	}
 }

@@ -45,6 +45,8 @@ namespace UnityEngine {
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
+		public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
+
 		public Vector3 TransformPoint(Vector3 point) {
 			Vector3 inParent = localPosition + localRotation * Vector3.Scale(localScale, point);
 			return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
