@@ -191,6 +191,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
     private void Start()
     {
         controls = new CharacterControls(this);
+        muscleRoot.jointBrakes.AddListener(jointBrakes);
 
         if (flipCounter == null)
             flipCounter = GetComponentInChildren<FlipCounter2D>();
@@ -995,6 +996,11 @@ public class CharacterController : UnityEngine.MonoBehaviour
         float needed = rolling ? 0.35f : 0.6f;
 
         return dot > needed;
+    }
+
+    private void OnCollisionEnter2D(UnityEngine.Collision2D col)
+    {
+        gotHardCollision(col, col.relativeVelocity.magnitude);
     }
 
     public void gotHardCollision(UnityEngine.Collision2D col, float power)

@@ -6,4 +6,9 @@ using UnityEngine;
 public class Item : MonoBehaviour {
 
 	public string id;
+	public ItemData data = new ItemData();
+
+	public ItemData _data {
+		get { return data; }
+	}
 }

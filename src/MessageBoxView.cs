@@ -36,6 +36,9 @@ public class MessageBoxView : MonoBehaviour {
 
 	public void open() {
 		gameObject.SetActive(true);
+		if (openSoundFx != string.Empty && SoundFXManager.hasInstance()) {
+			SoundFXManager.i.play(openSoundFx);
+		}
 	}
 
 	public string getContent() {

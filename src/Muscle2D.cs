@@ -75,7 +75,8 @@ public class Muscle2D : MonoBehaviour {
 	}
 
 	public float getJitterAmount() {
-		return jitter.amount * Mathf.Sin(Time.time * jitter.frequency * 2 * Mathf.PI);
+		float frequency = jitter.frequency * muscleRoot.jitterFrequencyOverride.value;
+		return jitter.amount * muscleRoot.jitterOverride.value * Mathf.Sin(Time.time * frequency * 2 * Mathf.PI);
 	}
 
 	/// <summary>
@@ -92,7 +93,7 @@ public class Muscle2D : MonoBehaviour {
 	/// </summary>
 	protected void applyFadeTo(SpringJoint2D joint, float distance) {
 		float fade = fadeDistance > 0 ? Mathf.Clamp01(distance / fadeDistance) : 1f;
-		joint.frequency = frequency * weakenedTo * fade;
+		joint.frequency = frequency * muscleRoot.muscleFrequencyMultiplier * weakenedTo * fade;
 	}
 
 	protected void detectBreaking(SpringJoint2D joint, float distance) {

@@ -9,6 +9,7 @@ namespace UnityEngine {
 		public Transform transform => gameObject.transform;
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
+		public bool CompareTag(string tag) => gameObject.tag == tag;
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 	}

@@ -34,6 +34,8 @@ namespace UnityEngine {
 			Time.timeScale = 1f;
 			Time.deltaTime = 0;
 			Time.frameCount = 0;
+			Input.reset();
+			Physics2D.reset();
 		}
 
 		/// <summary>Runs one frame: Start, FixedUpdate and a physics step, Update, due invokes and coroutines, LateUpdate, then destroys.</summary>
@@ -42,6 +44,7 @@ namespace UnityEngine {
 			gameTime += dt;
 			Time.deltaTime = dt;
 			Time.frameCount++;
+			Input.newFrame();
 			foreach (MonoBehaviour mb in live()) {
 				if (!mb.started && mb.isActiveAndEnabled) {
 					mb.started = true;

@@ -12,6 +12,7 @@ namespace UnityEngine {
 
 		public Transform transform { get; }
 		public int layer;
+		public string tag = "Untagged";
 
 		/// <summary>A new object is active; the host may pass active false to set fields before Awake, as a scene does.</summary>
 		public GameObject(string name = "GameObject", bool active = true) {
@@ -51,6 +52,8 @@ namespace UnityEngine {
 		}
 
 		public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+
+		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
 		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 

@@ -22,5 +22,18 @@ namespace UnityEngine {
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Sin(float f) => (float)Math.Sin(f);
+		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+		public static float Log(float f) => (float)Math.Log(f);
+		public static float Sign(float f) => f >= 0f ? 1f : -1f;
+		public static float Floor(float f) => (float)Math.Floor(f);
+		public static int RoundToInt(float f) => (int)Math.Round(f);
+
+		/// <summary>The shortest turn from current to target, in degrees (-180, 180].</summary>
+		public static float DeltaAngle(float current, float target) {
+			float delta = (target - current) % 360f;
+			if (delta > 180f) delta -= 360f;
+			if (delta <= -180f) delta += 360f;
+			return delta;
+		}
 	}
 }

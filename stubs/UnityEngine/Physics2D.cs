@@ -5,7 +5,7 @@ using System;
 
 namespace UnityEngine {
 
-	public static class Physics2D {
+	public static partial class Physics2D {
 		public static Vector2 gravity = new Vector2(0, -9.81f);
 	}
 
@@ -15,10 +15,15 @@ namespace UnityEngine {
 		public bool isKinematic;
 		public float mass = 1f;
 		public float gravityScale = 1f;
+		public float drag;
+		public float angularDrag;
 		private Vector2 force;
 
 		static Rigidbody2D() {
-			Engine.physicsStep += dt => Array.ForEach(FindObjectsOfType<Rigidbody2D>(), body => body.step(dt));
+			Engine.physicsStep += dt => {
+				Array.ForEach(FindObjectsOfType<Rigidbody2D>(), body => body.step(dt));
+				Physics2D.resolveContacts();
+			};
 		}
 
 		public Vector2 position {
@@ -40,6 +45,8 @@ namespace UnityEngine {
 		private void step(float dt) {
 			if (!isKinematic) {
 				velocity += (Physics2D.gravity * gravityScale + force / mass) * dt;
+				velocity *= 1f / (1f + drag * dt);
+				angularVelocity *= 1f / (1f + angularDrag * dt);
 				position += velocity * dt;
 				transform.rotation = Quaternion.AngleAxis(angularVelocity * dt, Vector3.forward) * transform.rotation;
 			}
