@@ -1,16 +1,13 @@
 /// <summary>
-/// The arcade score's streak of good jumps.
+/// The arcade score, which rewards a streak of good jumps; it counts the streaks ended.
 /// </summary>
 public class ArcadeScore : SingletonMonoBehaviour<ArcadeScore> {
 
-	private int streak;
 	private int streaksEnded;
 
-	public int _streak { get { return streak; } }
 	public int _streaksEnded { get { return streaksEnded; } }
 
 	public void streakEnded() {
-		streak = 0;
 		streaksEnded++;
 	}
 }

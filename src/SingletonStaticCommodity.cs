@@ -3,14 +3,7 @@
 /// </summary>
 public class SingletonStaticCommodity<T> : Commodity where T : Commodity {
 
-	private static T instance;
-
 	public static T i {
-		get {
-			if (instance == null) {
-				instance = FindObjectOfType<T>();
-			}
-			return instance;
-		}
+		get { return SingletonMonoBehaviour<T>.i; }
 	}
 }
