@@ -37,11 +37,7 @@ namespace UnityEngine {
 
 		public void CancelInvoke(string methodName) => Engine.cancelInvoke(this, methodName);
 
-		public void CancelInvoke() => Engine.cancelInvoke(this, null);
-
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.startCoroutine(this, routine);
-
-		public void StopCoroutine(Coroutine routine) => routine.stopped = true;
 	}
 
 	/// <summary>A running coroutine; a coroutine may yield one to wait for its end.</summary>
@@ -51,8 +47,7 @@ namespace UnityEngine {
 		internal double resumeAt;
 		internal int resumeFrame;
 		internal Coroutine waitFor;
-		internal bool stopped;
-		internal bool done => stopped || stack.Count == 0;
+		internal bool done => stack.Count == 0;
 	}
 
 	public sealed class WaitForSeconds {

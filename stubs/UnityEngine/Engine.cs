@@ -204,7 +204,7 @@ namespace UnityEngine {
 		}
 
 		internal static void cancelInvoke(MonoBehaviour mb, string method) {
-			invokes.RemoveAll(i => i.target == mb && (method == null || i.method == method));
+			invokes.RemoveAll(i => i.target == mb && i.method == method);
 		}
 
 		private static void runInvokes() {

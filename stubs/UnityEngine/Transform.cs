@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-	public enum Space { World, Self }
-
 	public class Transform : Component {
 		internal readonly List<Transform> children = new List<Transform>();
 		private Transform parentTransform;
@@ -60,9 +58,9 @@ namespace UnityEngine {
 			return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
 		}
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
-			Quaternion by = Quaternion.Euler(eulers);
-			rotation = relativeTo == Space.Self ? rotation * by : by * rotation;
+		/// <summary>Turns by the Euler angles in the transform's own space.</summary>
+		public void Rotate(Vector3 eulers) {
+			localRotation = localRotation * Quaternion.Euler(eulers);
 		}
 	}
 }
