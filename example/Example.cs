@@ -79,8 +79,6 @@ public static class Example {
 
 	public static void buildScene() {
 		GameObject managers = new GameObject("Managers", false);
-		add<Analytics>(managers);
-		add<NetworkConnections>(managers);
 		add<GameplayStats>(managers);
 		add<Tutorials>(managers);
 		add<GameHud>(managers);
@@ -118,11 +116,31 @@ public static class Example {
 		MuscleRoot2D muscleRoot = root.AddComponent<MuscleRoot2D>();
 		muscleRoot.animator = root.AddComponent<Animator>();
 		muscleRoot.groundLayers = 1;
-		foreach (var part in new[] { ("Arm", 0.5f), ("Wrist", 0.1f), ("Calf", -0.5f), ("Head", 0.8f) }) {
-			Muscle2D muscle = add<Muscle2D>(root, part.Item1);
-			muscle.transform.localPosition = new Vector3(0, part.Item2, 0);
+		GameObject targetTree = new GameObject("TargetTree", false);
+		muscleRoot.targetTreeRoot = targetTree.AddComponent<Rigidbody2D>();
+		muscleRoot.targetTreeRoot.isKinematic = true;
+		// Pins hold the arm and wrist, rotation muscles turn the calf and head; each pulls toward
+		// the part of the same name in the target tree. The pinned parts' bodies are kinematic, as
+		// the stand-in's joints move nothing: they ride on the root.
+		foreach (var part in new[] { ("Arm", 0.5f, true), ("Wrist", 0.1f, true), ("Calf", -0.5f, false), ("Head", 0.8f, false) }) {
+			Rigidbody2D targetBody = add<Rigidbody2D>(targetTree, part.Item1);
+			targetBody.isKinematic = true;
+			Muscle2D muscle;
+			if (part.Item3) {
+				Rigidbody2D partBody = add<Rigidbody2D>(root, part.Item1);
+				partBody.isKinematic = true;
+				PinMuscle2D pin = partBody.gameObject.AddComponent<PinMuscle2D>();
+				pin.pinTo = PinMuscle2D.PinTo.PARENT;
+				pin.breakDistance = 0.5f;
+				muscle = pin;
+			} else {
+				muscle = add<RotationMuscle2D>(root, part.Item1);
+			}
+			muscle.transform.localPosition = targetBody.transform.localPosition = new Vector3(0, part.Item2, 0);
 			muscle.muscleRoot = muscleRoot;
+			muscle.target = targetBody.gameObject.AddComponent<MuscleTarget2D>();
 		}
+		targetTree.SetActive(true);
 		GameObject head = muscleRoot.getMuscle("Head").gameObject;
 		head.tag = "FatalCollider";
 		head.AddComponent<CircleCollider2D>().radius = 0.25f;
@@ -130,8 +148,6 @@ public static class Example {
 		feet.radius = 0.2f;
 		feet.transform.localPosition = new Vector3(0, -0.8f, 0);
 		muscleRoot.supportPoints = new[] { feet.transform };
-		muscleRoot.targetTreeRoot = new GameObject("TargetTree").AddComponent<Rigidbody2D>();
-		muscleRoot.targetTreeRoot.isKinematic = true;
 
 		character = root.AddComponent<CharacterController>();
 		character.muscleRoot = muscleRoot;

@@ -192,6 +192,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
     {
         controls = new CharacterControls(this);
         muscleRoot.jointBrakes.AddListener(jointBrakes);
+        muscleRoot.balanceLost.AddListener(balanceLost);
 
         if (flipCounter == null)
             flipCounter = GetComponentInChildren<FlipCounter2D>();
@@ -1354,6 +1355,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
         }
         else
         {
+            force.y = 6.65f * leveledValueJumpPower;
             if (takeoffType == TakeoffType.Running)
             {
                 float timeFromTap = UnityEngine.Time.time - walkStartTime;

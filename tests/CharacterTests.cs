@@ -62,9 +62,11 @@ public class CharacterTests : SceneTest {
 
 	[Fact]
 	public void takeoffsFollowTheTricksData() {
-		Assert.Equal(new Vector2(2.6f, 0), launchWith("Standing", "Front").targetVelocity);
+		Assert.Equal(new Vector2(2.6f, 6.65f * character.arrowObjectFrontflip.transform.up.y), launchWith("Standing", "Front").targetVelocity);
 		Assert.False(animator.GetBool("Backflip"));
-		Assert.Equal(new Vector2((0.25f + 0.34f * 0.75f) * 5f, 0), launchWith("Running", "Front").targetVelocity);
+		Engine.runFor(0.5f);
+		Assert.True(body.position.y > 2.5f);
+		Assert.Equal(new Vector2((0.25f + 0.34f * 0.75f) * 5f, 6.65f * 0.85f), launchWith("Running", "Front").targetVelocity);
 		VelocitySync2D backflip = launchWith("StandingBackflip", "Back");
 		Assert.True(animator.GetBool("Backflip"));
 		Assert.Equal(6.65f, backflip.targetVelocity.y, 3);
@@ -131,13 +133,20 @@ public class CharacterTests : SceneTest {
 
 	[Fact]
 	public void aBrokenJointOrLostBalanceDropsTheHold() {
-		character.muscleRoot.jointBrakes.Invoke(new GameObject("joint").AddComponent<SpringJoint2D>(), 3);
+		Engine.runFrames(30);
+		Assert.True(character.attached);
+		body.rotation = 45;
+		Engine.runFrame();
 		Assert.False(character.attached);
 		Assert.False(animator.GetBool("Attached"));
+
 		Engine.reset();
 		Example.buildScene();
 		Engine.runFrames(10);
-		character.balanceLost(1);
+		Example.jump(true);
+		Assert.True(character.muscleRoot.returnRootYSmoothing);
+		character.muscleRoot.getMuscle("Arm").transform.localPosition += new Vector3(0.6f, 0, 0);
+		Engine.runFrame();
 		Assert.False(character.attached);
 	}
 

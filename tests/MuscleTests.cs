@@ -113,8 +113,28 @@ public class MuscleTests : SceneTest {
 		target.transform.position = new Vector3(4, 1, 0);
 		Engine.runFrame();
 		Assert.Equal(3.61f, breaks[0], 2);
-		root.pinsCanBrake = false;
+		root.disableBreakingAndBalancing();
 		Engine.runFrame();
 		Assert.Single(breaks);
+		root.attachAllPins();
+		Assert.Equal(2, breaks.Count);
+	}
+
+	[Fact]
+	public void aRootLeaningOffItsBalanceCentreReportsOnlyWhileBalancing() {
+		List<float> lost = new List<float>();
+		rig<PinMuscle2D>(m => { });
+		root.supportPoints = new[] { new GameObject("feet").transform };
+		root.balanceLost.AddListener(lost.Add);
+		root.transform.position = new Vector3(0.4f, 0, 0);
+		Engine.runFrame();
+		Assert.Empty(lost);
+		root.transform.position = new Vector3(0.6f, 0, 0);
+		root.disableBreakingAndBalancing();
+		Engine.runFrame();
+		Assert.Empty(lost);
+		root.attachAllPins();
+		Engine.runFrame();
+		Assert.Equal(0.6f, lost[0], 3);
 	}
 }
