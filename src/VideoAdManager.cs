@@ -209,7 +209,7 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
 
         if (listener != null)
         {
-            listener(isAdReadyForView(placementId) ? VideoAdManager.RequestResult.AVAILABLE : VideoAdManager.RequestResult.NOT_AVAILABLE);
+            listener(isAdReadyForView(placementId, force) ? VideoAdManager.RequestResult.AVAILABLE : VideoAdManager.RequestResult.NOT_AVAILABLE);
         }
 
         if (verbose)

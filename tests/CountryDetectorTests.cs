@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -48,13 +49,13 @@ public class CountryDetectorTests : SceneTest, IDisposable {
 		server.Close();
 	}
 
-	private (string country, bool? gdpr) detect(string path, string testCode = "") {
+	private (string country, bool? gdpr) detect(string path, string testCode = "", float timeout = 0) {
 		spawn<NetworkConnections>();
 		string country = "none";
 		bool? gdpr = null;
 		CountryDetector detector = spawn<CountryDetector>(d => {
 			d.detectionServiceURL = address + path;
-			d.timeout = 0.5f;
+			d.timeout = timeout;
 			d.testCountryCode = testCode;
 			d.countryDetectionCallback.AddListener(c => country = c);
 			d.gdprDetectionCallback.AddListener(g => gdpr = g);
@@ -78,7 +79,13 @@ public class CountryDetectorTests : SceneTest, IDisposable {
 	[Fact]
 	public void failuresGiveNoCountryAndNoConsent() {
 		Assert.Equal((null, false), detect("other"));
-		Assert.Equal((null, false), detect("slow"));
+		Assert.Equal((null, false), detect("slow", "", 0.5f));
+		bool? timedOut = null;
+		IEnumerator read = JSONIO.readFromWebWithTimeoutCoroutine(address + "slow", (json, t) => timedOut = t, 0.5f, false, true, false);
+		while (read.MoveNext()) {
+			Thread.Sleep(10);
+		}
+		Assert.True(timedOut);
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.Equal((null, false), detect("de"));
 	}

@@ -131,6 +131,29 @@ public class VideoAdTests : SceneTest {
 		Assert.False(rewardDialog.gameObject.activeSelf);
 		Assert.False(errorDialog.gameObject.activeSelf);
 		Assert.Equal(0, p.useTimes.getInt());
+
+		consent.buttonPressed(MessageBox.Result.OK);
+		p.viewAd();
+		Engine.runFor(0.2f);
+		Assert.Equal(50, coins._amount);
+	}
+
+	[Fact]
+	public void beforeTheServiceIsInitializedRequestlessModeNeitherFindsNorPays() {
+		Advertisement.isSupported = false;
+		VideoAdManager m = manager();
+		m.mode = VideoAdManager.Mode.Requestless;
+		VideoAdPlacement p = placement();
+		Engine.runFrame();
+		VideoAdManager.RequestResult? got = null;
+		m.requestVideo("bonus", r => got = r);
+		Assert.Equal(VideoAdManager.RequestResult.AVAILABLE, got);
+		m.requestVideo("bonus", r => got = r, true);
+		Assert.Equal(VideoAdManager.RequestResult.NOT_AVAILABLE, got);
+		p.viewAd();
+		Engine.runFor(0.2f);
+		Assert.Equal(0, coins._amount);
+		Assert.Equal(0, p.useTimes.getInt());
 	}
 
 	[Fact]

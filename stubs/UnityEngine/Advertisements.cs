@@ -1,6 +1,6 @@
 // Stand-in for the Unity Ads service: ready once initialized; a shown ad answers at once through
-// ShowOptions.resultCallback with nextResult, which a test may set (Finished by default). No ad is
-// fetched or shown. A banner answers through BannerOptions.showCallback when shown.
+// ShowOptions.resultCallback with nextResult, which a test may set (Finished by default), or with
+// Failed before the service is initialized. No ad is fetched or shown. A banner answers through BannerOptions.showCallback when shown.
 using System;
 using System.Collections.Generic;
 
@@ -39,6 +39,10 @@ namespace UnityEngine.Advertisements {
 		public static void SetMetaData(MetaData data) => metaData[data.category] = data;
 
 		public static void Show(string placementId, ShowOptions options = null) {
+			if (!isInitialized) {
+				options?.resultCallback?.Invoke(ShowResult.Failed);
+				return;
+			}
 			shown.Add(placementId);
 			isShowing = true;
 			options?.resultCallback?.Invoke(nextResult);
