@@ -1,9 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// A trigger area's push: the force it gives a body inside it.
+/// A trigger area's push: each physics step it pushes each body whose collider is inside its
+/// trigger collider by amount, along its own up.
 /// </summary>
 public class TriggerForce2D : MonoBehaviour {
 
 	public float amount;
+
+	void OnTriggerStay2D(Collider2D other) {
+		other.attachedRigidbody.AddForce((Vector2)transform.up * amount);
+	}
 }

@@ -62,7 +62,8 @@ public class PlacementAndPhysicsTests : SceneTest {
 
 	[Fact]
 	public void trampolineGivesItsSurfaceBoostAndSafetyNets() {
-		TriggerForce2D push = spawn<TriggerForce2D>(t => t.amount = 10);
+		TriggerForce2D push = spawn<TriggerForce2D>(t => { t.amount = 10; t.gameObject.AddComponent<BoxCollider2D>().isTrigger = true; });
+		Rigidbody2D body = spawn<Rigidbody2D>(b => { b.gravityScale = 0; b.gameObject.AddComponent<CircleCollider2D>().radius = 0.1f; });
 		GameObject nets = new GameObject("nets", false);
 		Trampoline trampoline = spawn<Trampoline>(t => {
 			t.surfaceMarkers = new[] { at(0, 1), at(4, 3), at(6, 0), at(10, 2) };
@@ -84,8 +85,14 @@ public class PlacementAndPhysicsTests : SceneTest {
 		Assert.Equal(0, push.amount);
 		trampoline.activateJumpBoost();
 		Assert.Equal(20, push.amount);
+		Engine.runFrames(2);
+		Assert.Equal(new Vector2(0, 20 * Engine.STEP), body.velocity);
 		Engine.runFor(1);
 		Assert.Equal(0, push.amount);
+		body.position = Vector2.zero;
+		body.velocity = Vector2.zero;
+		Engine.runFrames(2);
+		Assert.Equal(Vector2.zero, body.velocity);
 
 		Powerups powerups = spawn<Powerups>();
 		trampoline.prepare();

@@ -1,7 +1,9 @@
 // Stand-in for Unity's 2D colliders, casts and collisions, plain: boxes (rotation aside) and
 // circles. Raycast and CircleCast find the nearest collider on the layers asked for. After each
 // physics step a circle of a moving body that overlaps a collider of another body is pushed out of
-// it, loses its speed into it, and on first touch OnCollisionEnter2D goes to the body's scripts.
+// it, loses its speed into it, and on first touch OnCollisionEnter2D goes to the body's scripts. A
+// trigger collider pushes nothing: its scripts get OnTriggerStay2D for each body's collider that
+// overlaps it (a box by its centre).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,16 +45,9 @@ namespace UnityEngine {
 
 	public abstract class Collider2D : Behaviour {
 		public Vector2 offset;
+		public bool isTrigger;
 
-		public Rigidbody2D attachedRigidbody {
-			get {
-				for (Transform t = transform; t != null; t = t.parent) {
-					Rigidbody2D body = t.gameObject.GetComponent<Rigidbody2D>();
-					if (body != null) return body;
-				}
-				return null;
-			}
-		}
+		public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 
 		internal Vector2 center => transform.TransformPoint(offset);
 
@@ -154,9 +149,9 @@ namespace UnityEngine {
 			Collider2D[] all = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
 			foreach (CircleCollider2D circle in all.OfType<CircleCollider2D>()) {
 				Rigidbody2D body = circle.attachedRigidbody;
-				if (body == null || body.isKinematic) continue;
+				if (body == null || body.isKinematic || circle.isTrigger) continue;
 				foreach (Collider2D other in all) {
-					if (other.attachedRigidbody == body) continue;
+					if (other.isTrigger || other.attachedRigidbody == body) continue;
 					var pair = (circle, other);
 					if (!other.overlap(circle.center, circle.worldRadius, out Vector2 normal, out float depth)) {
 						touching.Remove(pair);
@@ -173,6 +168,17 @@ namespace UnityEngine {
 						};
 						foreach (MonoBehaviour mb in body.gameObject.GetComponents<MonoBehaviour>()) {
 							Engine.send(mb, "OnCollisionEnter2D", collision);
+						}
+					}
+				}
+			}
+			foreach (Collider2D trigger in all.Where(c => c.isTrigger)) {
+				foreach (Collider2D other in all) {
+					Rigidbody2D body = other.attachedRigidbody;
+					if (body != null && body != trigger.attachedRigidbody
+						&& trigger.overlap(other.center, other is CircleCollider2D circle ? circle.worldRadius : 0, out _, out _)) {
+						foreach (MonoBehaviour mb in trigger.gameObject.GetComponents<MonoBehaviour>()) {
+							Engine.send(mb, "OnTriggerStay2D", other);
 						}
 					}
 				}

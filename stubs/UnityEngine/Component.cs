@@ -12,6 +12,15 @@ namespace UnityEngine {
 		public bool CompareTag(string tag) => gameObject.tag == tag;
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
+
+		/// <summary>The first T on this object or a parent's.</summary>
+		internal T GetComponentInParent<T>() where T : Component {
+			for (Transform t = transform; t != null; t = t.parent) {
+				T found = t.gameObject.GetComponent<T>();
+				if (found != null) return found;
+			}
+			return null;
+		}
 	}
 
 	public class Behaviour : Component {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events {
 
-	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
@@ -11,7 +10,6 @@ namespace UnityEngine.Events {
 		private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 		public void RemoveAllListeners() => listeners.Clear();
 
 		public void Invoke(T0 arg0) {
@@ -20,9 +18,6 @@ namespace UnityEngine.Events {
 			}
 		}
 	}
-}
-
-namespace UnityEngine.Events {
 
 	public class UnityEvent<T0, T1> {
 		private readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();

@@ -57,9 +57,10 @@ namespace UnityEngine {
 
 		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
+		/// <summary>This object's and its active children's, as Unity's default.</summary>
 		public T[] GetComponentsInChildren<T>() {
 			List<T> found = new List<T>(components.Where(c => !c.destroyed).OfType<T>());
-			foreach (Transform child in transform.children) {
+			foreach (Transform child in transform.children.Where(child => child.gameObject.activeSelf)) {
 				found.AddRange(child.gameObject.GetComponentsInChildren<T>());
 			}
 			return found.ToArray();

@@ -36,13 +36,13 @@ namespace UnityEngine {
 
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
-		/// <summary>Components and objects of active GameObjects, as Unity's finds.</summary>
+		/// <summary>Live components and objects of active GameObjects, as Unity's finds.</summary>
 		public static T[] FindObjectsOfType<T>() where T : Object {
 			List<T> found = new List<T>();
 			foreach (GameObject go in Engine.objects.ToArray()) {
 				if (!go.destroyed && go.activeInHierarchy) {
 					if (go is T t) found.Add(t);
-					found.AddRange(go.components.OfType<T>());
+					found.AddRange(go.components.Where(c => !c.destroyed).OfType<T>());
 				}
 			}
 			return found.ToArray();

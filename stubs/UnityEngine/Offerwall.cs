@@ -10,8 +10,6 @@ namespace UnityEngine.Advertisements {
 		private static readonly List<(string currency, int amount)> earned = new List<(string, int)>();
 		private static Action closedCallback;
 
-		public static bool isOpen => closedCallback != null;
-
 		/// <summary>Opens the offerwall of a placement; closedCallback runs when the player closes it.</summary>
 		public static void Show(string placementId, Action closed) {
 			opened.Add(placementId);

@@ -2,6 +2,5 @@
 namespace UnityEngine.UI {
 
 	public class Text : Behaviour {
-		public string text;
 	}
 }
