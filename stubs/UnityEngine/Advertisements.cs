@@ -1,6 +1,7 @@
 // Stand-in for the Unity Ads service: ready once initialized; a shown ad answers at once through
 // ShowOptions.resultCallback with nextResult, which a test may set (Finished by default), or with
-// Failed before the service is initialized. No ad is fetched or shown. A banner answers through BannerOptions.showCallback when shown.
+// Failed before the service is initialized. No ad is fetched or shown. A banner answers through
+// BannerOptions.showCallback when shown.
 using System;
 using System.Collections.Generic;
 

@@ -173,9 +173,10 @@ namespace UnityEngine {
 				}
 			}
 			foreach (Collider2D trigger in all.Where(c => c.isTrigger)) {
+				Rigidbody2D triggerBody = trigger.attachedRigidbody;
 				foreach (Collider2D other in all) {
 					Rigidbody2D body = other.attachedRigidbody;
-					if (body != null && body != trigger.attachedRigidbody
+					if (body != null && body != triggerBody
 						&& trigger.overlap(other.center, other is CircleCollider2D circle ? circle.worldRadius : 0, out _, out _)) {
 						foreach (MonoBehaviour mb in trigger.gameObject.GetComponents<MonoBehaviour>()) {
 							Engine.send(mb, "OnTriggerStay2D", other);
