@@ -192,7 +192,6 @@ public class CharacterController : UnityEngine.MonoBehaviour
     {
         controls = new CharacterControls(this);
         muscleRoot.jointBrakes.AddListener(jointBrakes);
-        muscleRoot.balanceLost.AddListener(balanceLost);
 
         if (flipCounter == null)
             flipCounter = GetComponentInChildren<FlipCounter2D>();

@@ -5,8 +5,7 @@ using UnityEngine.Events;
 /// <summary>
 /// The root body of a ragdoll, which its muscles, the children named after their body parts,
 /// belong to. It stands the root on the ground below its balance centre, weakens and drops its
-/// muscles, and reports a muscle's joint stretched past its limit to the jointBrakes listeners and,
-/// while balancing, a root that leans off its balance centre to the balanceLost listeners.
+/// muscles, and reports a muscle's joint stretched past its limit to the jointBrakes listeners.
 /// </summary>
 public class MuscleRoot2D : CachedMonoBehaviour {
 
@@ -14,17 +13,9 @@ public class MuscleRoot2D : CachedMonoBehaviour {
 	public class JointBrakeEvent : UnityEvent<SpringJoint2D, float> {
 	}
 
-	[Serializable]
-	public class BalanceLostEvent : UnityEvent<float> {
-	}
-
 	public bool musclesCanBrake = true;
 	public bool pinsCanBrake = true;
 	public JointBrakeEvent jointBrakes = new JointBrakeEvent();
-	public bool balancing = true;
-	/// <summary>How far sideways the root may lean off its balance centre before balance is lost.</summary>
-	public float balanceLimit = 0.5f;
-	public BalanceLostEvent balanceLost = new BalanceLostEvent();
 
 	public Animator animator;
 	public LayerMask groundLayers;
@@ -47,16 +38,6 @@ public class MuscleRoot2D : CachedMonoBehaviour {
 
 	public Rigidbody2D _targetTreeRootRigidbody {
 		get { return targetTreeRoot; }
-	}
-
-	void FixedUpdate() {
-		if (!balancing) {
-			return;
-		}
-		float offBalance = Mathf.Abs(transform.position.x - calculateBalanceSupportCenter().x);
-		if (offBalance > balanceLimit) {
-			balanceLost.Invoke(offBalance);
-		}
 	}
 
 	public Muscle2D getMuscle(string name) {
@@ -127,10 +108,10 @@ public class MuscleRoot2D : CachedMonoBehaviour {
 	}
 
 	/// <summary>
-	/// Attaches every pin and turns breaking, balancing and the root's smoothing back on.
+	/// Attaches every pin and turns breaking and the root's smoothing back on.
 	/// </summary>
 	public void attachAllPins() {
-		musclesCanBrake = pinsCanBrake = balancing = returnRootYSmoothing = true;
+		musclesCanBrake = pinsCanBrake = returnRootYSmoothing = true;
 		foreach (PinMuscle2D pin in GetComponentsInChildren<PinMuscle2D>()) {
 			pin.attach();
 		}
@@ -171,7 +152,6 @@ public class MuscleRoot2D : CachedMonoBehaviour {
 	public void disableBreakingAndBalancing() {
 		musclesCanBrake = false;
 		pinsCanBrake = false;
-		balancing = false;
 	}
 
 	public void resetTargetTreeRotationTo(Quaternion rotation) {

@@ -135,8 +135,7 @@ public class CharacterTests : SceneTest {
 	public void aBrokenJointOrLostBalanceDropsTheHold() {
 		Engine.runFrames(30);
 		Assert.True(character.attached);
-		body.rotation = 45;
-		Engine.runFrame();
+		character.balanceLost(1);
 		Assert.False(character.attached);
 		Assert.False(animator.GetBool("Attached"));
 

@@ -119,22 +119,4 @@ public class MuscleTests : SceneTest {
 		root.attachAllPins();
 		Assert.Equal(2, breaks.Count);
 	}
-
-	[Fact]
-	public void aRootLeaningOffItsBalanceCentreReportsOnlyWhileBalancing() {
-		List<float> lost = new List<float>();
-		rig<PinMuscle2D>(m => { });
-		root.supportPoints = new[] { new GameObject("feet").transform };
-		root.balanceLost.AddListener(lost.Add);
-		root.transform.position = new Vector3(0.4f, 0, 0);
-		Engine.runFrame();
-		Assert.Empty(lost);
-		root.transform.position = new Vector3(0.6f, 0, 0);
-		root.disableBreakingAndBalancing();
-		Engine.runFrame();
-		Assert.Empty(lost);
-		root.attachAllPins();
-		Engine.runFrame();
-		Assert.Equal(0.6f, lost[0], 3);
-	}
 }
