@@ -48,6 +48,7 @@ public class RotationMuscle2D : Muscle2D {
 			motorSettings = new JointMotor2D();
 			motorSettings.motorSpeed = 180;
 			motorSettings.maxMotorTorque = 100;
+			hingeJoint.motor = motorSettings;
 		}
 	}
 

@@ -101,6 +101,7 @@ public class MuscleTests : SceneTest {
 		HingeJoint2D hinge = hinged.AddComponent<HingeJoint2D>();
 		spawnOn<RotationMuscle2D>(hinged, m => { m.mode = Muscle2D.Mode.MOTOR; m.attachTo = root.rigidbody2D; m.targetAttachTo = root.transform; });
 		Assert.True(hinge.useMotor);
+		Assert.Equal(180, hinge.motor.motorSpeed);
 	}
 
 	[Fact]
