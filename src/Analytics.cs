@@ -242,7 +242,9 @@ public class Analytics : SingletonMonoBehaviour<Analytics>
 
         if (debug) Debug.Log("Offerwall Reward Event");
 
-		UnityEngine.Analytics.Analytics.CustomEvent("OfferwallReward");
+		attributes.Clear();
+		attributes.Add("reward", reward);
+		UnityEngine.Analytics.Analytics.CustomEvent("OfferwallReward", attributes);
 	}
 
 	public void subscriptionStarted(CashCurrencyValue currencyValue, bool freeTrial)

@@ -74,11 +74,11 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 	
 	void Start ()
 	{
-		// Skipped when a VideoAdManager exists, so Unity Ads is initialized only once. Only the
-		// Android game id is used, on every platform.
+		// Skipped when a VideoAdManager exists, so Unity Ads is initialized only once. The iOS game
+		// id is used on iOS, the Android one elsewhere.
 		if (!SingletonMonoBehaviour<VideoAdManager>.hasInstance())
 		{
-			UnityEngine.Advertisements.Advertisement.Initialize (androidSettings.unityAdsGameId);
+			UnityEngine.Advertisements.Advertisement.Initialize ((Application.platform == RuntimePlatform.IPhonePlayer ? iOsSettings : androidSettings).unityAdsGameId);
 		}
 		
 		if (verbose) Debug.Log ("BannerAdManager: Init complete");
@@ -170,8 +170,7 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 		lastLoadedBannerId = placementId;
 		
 		placementId = getNativeId(placementId);
-		// An unmapped placement returns without any result, so listeners added by requestAndShow
-		// stay registered until the next result.
+		// An unmapped placement reports FAILED, which closes the connection opened by requestAndShow.
 		if (placementId != null && placementId != String.Empty)
 		{	
 			if (verbose) Debug.Log ("BannerAdManager: Requesting Banner: " + placementId);
@@ -180,15 +179,19 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 
 			SingletonMonoBehaviour<Analytics>.i.bannerAddRequestEvent();
 		}
+		else
+		{
+			sendResultDoNotCallInSDKThread(ViewResult.FAILED);
+		}
 	}
    
    /// <summary>
-   /// Polls every frame until the SDK reports ready. Nothing times out or stops this coroutine, and
-   /// repeated requests start additional coroutines.
+   /// Polls every frame until the SDK reports the placement ready. Nothing times out or stops this
+   /// coroutine, and repeated requests start additional coroutines.
    /// </summary>
    IEnumerator checkWhenUnityAdReady (string placementId)
    {
-   		while (!UnityEngine.Advertisements.Advertisement.IsReady())
+   		while (!UnityEngine.Advertisements.Advertisement.IsReady(placementId))
    		{
    			yield return null;
    		}
@@ -276,6 +279,8 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 		bannerLoaded = true;
 		if (autoShowBannerAfterLoading)
 		{
+			// Closed here, as the show's result comes after the flag below is reset.
+			SingletonMonoBehaviour<NetworkConnections>.i.closeConnection(true);
 			showLastLoadedBanner ();
 		}
 		// Reset after the show, so only the load that follows requestAndShow triggers an automatic
@@ -300,7 +305,8 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 	
 	/// <summary>
 	/// Must run on the main thread. Listeners fire once and are then removed, so each request or
-	/// show gets exactly one result. The connection opened by requestAndShow is closed here.
+	/// show gets exactly one result. The connection opened by requestAndShow is closed here unless
+	/// the load already closed it.
 	/// </summary>
 	private void sendResultDoNotCallInSDKThread (ViewResult res)
 	{
@@ -316,7 +322,10 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 			resultCallback.RemoveAllListeners();
 		}
 
-		SingletonMonoBehaviour<Analytics>.i.bannerAddViewCompleteEvent();
+		if (res == ViewResult.FINISHED)
+		{
+			SingletonMonoBehaviour<Analytics>.i.bannerAddViewCompleteEvent();
+		}
 	}
 
 	bool canShowBanners()

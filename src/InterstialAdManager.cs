@@ -112,7 +112,7 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
 	{
 		if (!SingletonMonoBehaviour<VideoAdManager>.hasInstance())
 		{
-			UnityEngine.Advertisements.Advertisement.Initialize (androidSettings.unityAdsGameId);
+			UnityEngine.Advertisements.Advertisement.Initialize ((Application.platform == RuntimePlatform.IPhonePlayer ? iOsSettings : androidSettings).unityAdsGameId);
 		}
 		
 		if (verbose) Debug.Log ("InterstialAdManager: Init complete");
@@ -211,7 +211,7 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
 		lastLoadedInterstialId = placementId;
 
 		placementId = getNativeId(placementId);
-		// An unmapped id produces no result and leaves any listeners registered.
+		// An unmapped id reports FAILED, which closes the connection opened by requestAndShow.
 		if (placementId != null && placementId != String.Empty)
 		{	
 			if (verbose) Debug.Log ("InterstialAdManager: Requesting Interstial: " + placementId);
@@ -219,15 +219,19 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
 
 			SingletonMonoBehaviour<Analytics>.i.interstitialAddRequestEvent();
 		}
+		else
+		{
+			sendResultDoNotCallInSDKThread(ViewResult.FAILED);
+		}
 	}
    
    /// <summary>
-   /// Polls every frame until the SDK reports ready. There is no timeout, and each request adds
-   /// another coroutine.
+   /// Polls every frame until the SDK reports the placement ready. There is no timeout, and each
+   /// request adds another coroutine.
    /// </summary>
    IEnumerator checkWhenUnityAdReady (string placementId)
    {
-   		while (!UnityEngine.Advertisements.Advertisement.IsReady())
+   		while (!UnityEngine.Advertisements.Advertisement.IsReady(placementId))
    		{
    			yield return null;
    		}
@@ -354,7 +358,10 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
 			resultCallback.Invoke(res);
 			resultCallback.RemoveAllListeners();
 		}
-		SingletonMonoBehaviour<Analytics>.i.interstitialAddViewCompleteEvent();
+		if (res == ViewResult.FINISHED)
+		{
+			SingletonMonoBehaviour<Analytics>.i.interstitialAddViewCompleteEvent();
+		}
 	}
 
 	bool canShowInterstials()

@@ -66,7 +66,7 @@ public class InterstialAdView : MonoBehaviour
 		}
 		
 		// Hides the notice 0.5s after the show call, in case no result arrives sooner.
-		if (showInfoBeforeView)
+		if (showInfoBeforeView && infoRoot != null)
 		{
 			Invoke ("hideInfo", 0.5f);
 		}

@@ -107,8 +107,8 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
         if (Advertisement.isSupported)
         {
             Advertisement.debugMode = debugMode;
-            // Only the Android game id is used to initialize, whatever the platform.
-            Advertisement.Initialize(androidSettings.unityAdsGameId, debugMode);
+            // The iOS game id is used on iOS, the Android one elsewhere.
+            Advertisement.Initialize((Application.platform == RuntimePlatform.IPhonePlayer ? iOsSettings : androidSettings).unityAdsGameId, debugMode);
             if (verbose)
             {
                 Debug.Log("VideoAdManager: UnityAds Inited");
@@ -166,9 +166,8 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
 
     public void requestVideo(string placementId, UnityAction<VideoAdManager.RequestResult> listener = null, bool force = false, bool askConsent = true)
     {
-        // Both conditions are needed here: with no network but not disabled, the call goes on to
-        // the other checks.
-        if (!NetworkConnections.i.isNetAvailable(false) && disabled)
+        // Offline or disabled, a view would fail, so nothing is reported available.
+        if (!NetworkConnections.i.isNetAvailable(false) || disabled)
         {
             if (listener != null)
             {
@@ -317,9 +316,9 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
         }
 
 
-        // Clearing the cache here throws away a held-back result that was not delivered, so the
-        // ready check below is not blocked by it.
-        viewResultCached = false;
+        // A held-back result that was not delivered goes to its own callback first, so the ready
+        // check below is not blocked by it and the callback can be replaced.
+        purgeCachedViewResult();
 
         if (isAdReadyForView(placementID))
         {

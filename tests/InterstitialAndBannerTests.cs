@@ -83,6 +83,12 @@ public class InterstitialAndBannerTests : SceneTest {
 		view.view();
 		Engine.runFor(1.2f);
 		Assert.Single(Advertisement.shown);
+
+		view.infoRoot = null;
+		m.requestInterstial("between", true);
+		view.view();
+		Engine.runFor(1);
+		Assert.Equal(2, Advertisement.shown.Count);
 	}
 
 	[Fact]
@@ -102,8 +108,11 @@ public class InterstitialAndBannerTests : SceneTest {
 		InterstialAdManager m = interstitials(30);
 		m.precacheAfterInit = true;
 		m.precacheId = "between";
+		m.iOsSettings.unityAdsGameId = "5678";
+		Application.platform = RuntimePlatform.IPhonePlayer;
 		Engine.runFrame();
 		Assert.True(m.isInterstialLoaded());
+		Assert.Equal("5678", Advertisement.gameId);
 	}
 
 	[Fact]
@@ -112,7 +121,11 @@ public class InterstitialAndBannerTests : SceneTest {
 		Application.version = "0.9.1";
 		m.testVersionMask.mask = "0.9.*";
 		Engine.runFrame();
+		Advertisement.loading.Add("test_video");
 		m.requestAndShow("between", false, results.Add);
+		Engine.runFor(0.2f);
+		Assert.Empty(Advertisement.shown);
+		Advertisement.loading.Clear();
 		Engine.runFor(0.2f);
 		Assert.Equal(new[] { "test_video" }, Advertisement.shown);
 		Assert.Equal(new[] { InterstialAdManager.ViewResult.FINISHED }, results);
@@ -121,7 +134,8 @@ public class InterstitialAndBannerTests : SceneTest {
 		m.requestAndShow("unknown", false, results.Add);
 		Engine.runFor(0.2f);
 		Assert.Single(Advertisement.shown);
-		Assert.Single(results);
+		Assert.Equal(InterstialAdManager.ViewResult.FAILED, results[1]);
+		Assert.Equal(0, NetworkConnections.i._openConnections);
 	}
 
 	[Fact]
@@ -148,6 +162,7 @@ public class InterstitialAndBannerTests : SceneTest {
 		m.requestAndShow("bottom", false, got.Add);
 		Engine.runFor(0.2f);
 		Assert.Equal(new[] { BannerAdManager.ViewResult.FINISHED }, got);
+		Assert.Equal(0, NetworkConnections.i._openConnections);
 		m.lockUntilUsageTime(10);
 		m.requestAndShow("bottom", false, got.Add);
 		Assert.Equal(BannerAdManager.ViewResult.DISABLED, got[1]);

@@ -45,10 +45,12 @@ public class VideoAdTests : SceneTest {
 
 	[Fact]
 	public void placementShowsWhenReadyAndAFinishedViewPaysAndOpensTheDialog() {
-		manager();
+		manager().iOsSettings.unityAdsGameId = "5678";
+		Application.platform = RuntimePlatform.IPhonePlayer;
 		VideoAdPlacement p = placement();
 		Assert.False(button.activeSelf);
 		Engine.runFrame();
+		Assert.Equal("5678", Advertisement.gameId);
 		p.gameObject.SetActive(false);
 		p.gameObject.SetActive(true);
 		Assert.True(button.activeSelf);
@@ -117,6 +119,9 @@ public class VideoAdTests : SceneTest {
 		p.viewAd();
 		Engine.runFor(0.2f);
 		Application.internetReachability = NetworkReachability.NotReachable;
+		VideoAdManager.RequestResult? offered = null;
+		m.requestVideo("bonus", r => offered = r);
+		Assert.Equal(VideoAdManager.RequestResult.NOT_AVAILABLE, offered);
 		Advertisement.nextResult = ShowResult.Finished;
 		p.viewAd();
 		Engine.runFor(0.2f);
@@ -171,6 +176,13 @@ public class VideoAdTests : SceneTest {
 		m.allowSendingViewResult();
 		Assert.Equal(VideoAdManager.ViewResult.FINISHED, got);
 		Assert.True(m.isAdReadyForView("bonus"));
+
+		got = null;
+		m.preventSendingViewResult();
+		m.viewVideoAd("bonus", r => got = r);
+		Engine.runFor(0.2f);
+		m.viewVideoAd("bonus", null);
+		Assert.Equal(VideoAdManager.ViewResult.FINISHED, got);
 	}
 
 	[Fact]

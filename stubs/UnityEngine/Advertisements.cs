@@ -1,4 +1,5 @@
-// Stand-in for the Unity Ads service: ready once initialized; a shown ad answers at once through
+// Stand-in for the Unity Ads service: ready once initialized, but for the placements that a test
+// keeps in loading; it keeps the game id it was initialized with. A shown ad answers at once through
 // ShowOptions.resultCallback with nextResult, which a test may set (Finished by default), or with
 // Failed before the service is initialized. No ad is fetched or shown. A banner answers through
 // BannerOptions.showCallback when shown.
@@ -30,13 +31,18 @@ namespace UnityEngine.Advertisements {
 		public static bool debugMode;
 		public static bool isInitialized { get; private set; }
 		public static bool isShowing { get; private set; }
+		public static string gameId { get; private set; }
+		public static readonly HashSet<string> loading = new HashSet<string>();
 		public static ShowResult nextResult = ShowResult.Finished;
 		public static readonly List<string> shown = new List<string>();
 		public static readonly Dictionary<string, MetaData> metaData = new Dictionary<string, MetaData>();
 
-		public static void Initialize(string gameId, bool testMode = false) => isInitialized = true;
+		public static void Initialize(string gameId, bool testMode = false) {
+			Advertisement.gameId = gameId;
+			isInitialized = true;
+		}
 		public static bool IsReady() => isInitialized;
-		public static bool IsReady(string placementId) => isInitialized;
+		public static bool IsReady(string placementId) => isInitialized && !loading.Contains(placementId);
 		public static void SetMetaData(MetaData data) => metaData[data.category] = data;
 
 		public static void Show(string placementId, ShowOptions options = null) {
@@ -63,6 +69,8 @@ namespace UnityEngine.Advertisements {
 		public static void reset() {
 			isSupported = true;
 			isInitialized = false;
+			gameId = null;
+			loading.Clear();
 			nextResult = ShowResult.Finished;
 			shown.Clear();
 			metaData.Clear();

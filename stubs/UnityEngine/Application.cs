@@ -3,11 +3,14 @@ namespace UnityEngine {
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
+	public enum RuntimePlatform { Android, IPhonePlayer }
+
 	public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public static class Application {
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string version = "1.0";
+		public static RuntimePlatform platform = RuntimePlatform.Android;
 	}
 
 	public static class AudioListener {
