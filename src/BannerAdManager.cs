@@ -333,9 +333,8 @@ public class BannerAdManager : SingletonMonoBehaviour<BannerAdManager>
 		if (showBannersAlways) return true;
 		
 		// do not look at any tags if was purchase
-		bool purchaseBlocks = false;
 		// The Android flag applies on every platform; the iOS flag is never read.
-		purchaseBlocks = anyIAPurchaseDisablesBannersAndroid;
+		bool purchaseBlocks = anyIAPurchaseDisablesBannersAndroid;
 		if (purchaseBlocks &&
 			SingletonStaticCommodity<CashCurrency>.i.hasPurchased())
 		{

@@ -512,11 +512,10 @@ public class CharacterController : UnityEngine.MonoBehaviour
             UnityEngine.Vector2 vel = muscleRoot.rigidbody2D.velocity;
             if (vel.y < 0)
             {
-                float height = currentHeight;
                 UnityEngine.Vector2 dir = getOptimalDir();
 
                 UnityEngine.Vector2 up = (torsoUpperPoint.position - currentBalanceCenter).normalized;
-                currentRotationCorrectDir = directionCorrector.applyCorrection(up, dir, height, 1, 1);
+                currentRotationCorrectDir = directionCorrector.applyCorrection(up, dir, currentHeight, 1, 1);
             }
             else
                 currentRotationCorrectDir = -1;
@@ -617,8 +616,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
         if (spinning)
         {
             // It runs once per physics step, so one spin takes about 56 steps (1 / 0.018).
-            float add = 0.018f;
-            spinState += add;
+            spinState += 0.018f;
 
             if (debug)
             {
@@ -777,8 +775,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
         if (hit)
             return;
 
-        bool ok = isOkToLand();
-        if (ok)
+        if (isOkToLand())
         {
             // The depth the root may sink while grounding is deeper when rolling (-0.5 against
             // -0.2). A roll therefore catches the floor from further away.
@@ -978,9 +975,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
         // positive. A perfectly upright landing while dropping straight down scores about 1.
         float upperDirDot = -UnityEngine.Vector3.Dot(up, wantedDir); //Upper body is straight
 
-        float altogetherPerfect = upperDirDot;
-
-        return altogetherPerfect;
+        return upperDirDot;
     }
 
     public bool isLandingOnHead()

@@ -369,9 +369,8 @@ public class InterstialAdManager : SingletonMonoBehaviour<InterstialAdManager>
 		if (showInterstialsAlways) return true;
 		
 		// do not look at any tags if was purchase
-		bool purchaseBlocks = false;
 		// The Android purchase flag is used on all platforms; the iOS flag is never consulted.
-		purchaseBlocks = anyIAPurchaseDisablesInterstialsAndroid;
+		bool purchaseBlocks = anyIAPurchaseDisablesInterstialsAndroid;
 		if (purchaseBlocks &&
 			SingletonStaticCommodity<CashCurrency>.i.hasPurchased())
 		{

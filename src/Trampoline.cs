@@ -131,8 +131,7 @@ public class Trampoline : MonoBehaviour {
 				return leftPoint.position.y;
 			}
 			
-			float 	y = Mathf.Lerp(leftPoint.position.y, rightPoint.position.y, spanPoint);
-			return y;
+			return Mathf.Lerp(leftPoint.position.y, rightPoint.position.y, spanPoint);
 		}
 		
 		return surfaceMarker.position.y;

@@ -100,9 +100,7 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
 
     void Start()
     {
-        bool debugMode = false;
-
-        debugMode = debugModeOnBuild;
+        bool debugMode = debugModeOnBuild;
 
         if (Advertisement.isSupported)
         {
@@ -254,7 +252,6 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
         {
             return true;
         }
-        bool isReady = false;
         if (forceAllVideosToDefaultPlacement)
         {
             placementID = defaultPlacementId;
@@ -263,8 +260,7 @@ public class VideoAdManager : SingletonMonoBehaviour<VideoAdManager>
         {
             return false;
         }
-        isReady = Advertisement.IsReady(placementID);
-        return isReady;
+        return Advertisement.IsReady(placementID);
     }
 
     public bool isRequesting(string placementID)
