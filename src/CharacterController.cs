@@ -445,7 +445,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
         float vel = muscleRoot.rigidbody2D.velocity.magnitude;
         if (vel > 0f)
         {
-            UnityEngine.Vector3 velDir = (UnityEngine.Vector3)(muscleRoot.rigidbody2D.velocity / vel);
+            UnityEngine.Vector3 velDir = muscleRoot.rigidbody2D.velocity / vel;
             // The trail width is the width line projected onto the axis perpendicular to travel.
             // It therefore shrinks when that line lies along the velocity.
             float sideWidthDot = UnityEngine.Vector3.Dot(UnityEngine.Vector3.Cross(UnityEngine.Vector3.forward, velDir), trailWidthLine);
@@ -567,9 +567,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
 
         if (attached || launching)
         {
-            if (!muscleRoot.returnRootPositionToGroundedCenterpoint(true, false, -1, 0.25f, true, false))
-            {
-            }
+            muscleRoot.returnRootPositionToGroundedCenterpoint(true, false, -1, 0.25f, true, false);
         }
 
         handleSpinning();

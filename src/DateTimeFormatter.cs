@@ -36,7 +36,7 @@ public class DateTimeFormatter {
 
     private void addDateValues(StringTemplate.Replaces to, DateTime from) {
         // Day and month names come from the current culture, so output follows the device locale.
-        to.Add("dayOfWeek",   System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.AbbreviatedDayNames[ (int)from.DayOfWeek ].ToString());
+        to.Add("dayOfWeek",   System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.AbbreviatedDayNames[ (int)from.DayOfWeek ]);
         to.Add("day",         from.getSuffixedDay());
         to.Add("month",       System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName( from.Month ));
         to.Add("year",        from.Year.ToString());

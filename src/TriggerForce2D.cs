@@ -9,6 +9,6 @@ public class TriggerForce2D : MonoBehaviour {
 	public float amount;
 
 	void OnTriggerStay2D(Collider2D other) {
-		other.attachedRigidbody.AddForce((Vector2)transform.up * amount);
+		other.attachedRigidbody.AddForce(transform.up * amount);
 	}
 }

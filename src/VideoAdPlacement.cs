@@ -173,7 +173,7 @@ public class VideoAdPlacement : RewardedAction
 					{
 						// The missing amount is measured in rewards. Missing 300 against a reward
 						// of 100 gives 3, which is under the default 4, so the text is shown.
-						var relative = (float) missingValue._amount / reward._amount;
+						var relative = missingValue._amount / reward._amount;
 						if(relative < showMissingIfItsUnderTimes)
 							showMissing = true;
 					}
