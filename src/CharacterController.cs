@@ -644,11 +644,11 @@ public class CharacterController : UnityEngine.MonoBehaviour
             {
                 // The rotation eases out: offset = (1 - (1 - s)^1.5) * 360. At s = 0.5 that gives
                 // (0.5)^1.5 ≈ 0.354, so the body has turned about 232 degrees of the full turn.
-                float speed = (1.0f - spinState);
-                speed = UnityEngine.Mathf.Pow(speed, 1.5f);
+                float offset = (1.0f - spinState);
+                offset = UnityEngine.Mathf.Pow(offset, 1.5f);
 
-                speed = (1.0f - speed) * 360.0f;
-                spinRoot.rotationOffset = UnityEngine.Quaternion.Euler(0, speed, 0);
+                offset = (1.0f - offset) * 360.0f;
+                spinRoot.rotationOffset = UnityEngine.Quaternion.Euler(0, offset, 0);
             }
         }
     }
@@ -1008,12 +1008,12 @@ public class CharacterController : UnityEngine.MonoBehaviour
         if (attached && !walking && !isFatal)
             return;
 
-        bool sideContact = isHitAboweKnees(col);
+        bool hitAboveKnees = isHitAboweKnees(col);
         bool walkingOk = walkSpeed > 0.75f;
-        bool safeCollider = col.otherCollider.CompareTag("FatalCollider");
+        bool fatalOwnCollider = col.otherCollider.CompareTag("FatalCollider");
         bool slidingCollider = col.collider.CompareTag("Slide");
         bool safeToHitObstacle = col.collider.CompareTag("SafeToHitObstacle");
-        bool returnZone = slidingCollider || safeToHitObstacle || !safeCollider;
+        bool returnZone = slidingCollider || safeToHitObstacle || !fatalOwnCollider;
 
 
         // Sliding is detected even when the collision is not fatal.
@@ -1040,7 +1040,7 @@ public class CharacterController : UnityEngine.MonoBehaviour
         if (rolling)
             return;
         // While walking, only impacts above the knees at a walk speed over 0.75 count.
-        if (walking && (!walkingOk || !sideContact))
+        if (walking && (!walkingOk || !hitAboveKnees))
             return;
         if (!isFatal && attached)
             return;

@@ -94,7 +94,7 @@ public class CountryDetector : MonoBehaviour {
 	/// Expects JSON shaped like {"country": {"code": "XX"}}. Any other shape, or a null object,
 	/// counts as failure. The bool argument is ignored.
 	/// </summary>
-	private void jsonLoaded(JObject jObject, bool b) {
+	private void jsonLoaded(JObject jObject, bool timedOut) {
 
 		if (jObject != null) {
 

@@ -10,11 +10,11 @@ public class ObjectCloner {
         // Deep copy by a binary serialization round trip. Every object reachable from obj must be
         // serializable or Serialize throws.
         System.IO.MemoryStream memStream = new System.IO.MemoryStream();
-        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binStream = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-        binStream.Serialize(memStream, obj);
+        System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        formatter.Serialize(memStream, obj);
         memStream.Position = 0;
 
-        return (T)binStream.Deserialize(memStream);
+        return (T)formatter.Deserialize(memStream);
     }
     
      /// <summary>
